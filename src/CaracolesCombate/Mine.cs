@@ -1,0 +1,12 @@
+namespace CaracolesCombate
+{
+    /// <summary>
+    /// Has no state or behaviour.
+    /// </summary>
+    class Mine
+    {
+        public Mine()
+        {
+        }
+    }
+}
