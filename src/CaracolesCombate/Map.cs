@@ -26,7 +26,7 @@ namespace CaracolesCombate
         }
     }
 
-    public class Map
+    public partial class Map
     {
         /// <summary>
         /// Place where characters appear, with a weighted list of entity types to choose from.
