@@ -39,9 +39,8 @@ namespace CaracolesCombate
         {
             base.Update(gameTime);
 
-            // Leaving the 0 to 512 square marks the bug for removal; this tests Y, not Z, against
-            // the bounds.
-            if (Position.X < 0 || Position.Y < 0 || Position.X > 512 || Position.Y > 512)
+            // Leaving the 0 to 512 square marks the bug for removal.
+            if (Position.X < 0 || Position.Z < 0 || Position.X > 512 || Position.Z > 512)
                 erase = true;
 
             time -= (float)gameTime.ElapsedGameTime.TotalSeconds;

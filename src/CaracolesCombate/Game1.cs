@@ -411,6 +411,9 @@ namespace CaracolesCombate
 
         public void ClearEntities()
         {
+            entities.Clear();
+            entities_AddAfterUpdate.Clear();
+            simulator.rigidBody.Clear();
         }
 
         public void AddMine(Vector3 position)

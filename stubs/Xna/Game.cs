@@ -22,7 +22,7 @@ namespace Microsoft.Xna.Framework
     {
         public TimeSpan ElapsedGameTime, TotalGameTime, ElapsedRealTime;
 
-        internal GameTime(TimeSpan elapsed, TimeSpan total, TimeSpan elapsedReal)
+        public GameTime(TimeSpan elapsed, TimeSpan total, TimeSpan elapsedReal)
         {
             ElapsedGameTime = elapsed;
             TotalGameTime = total;

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
+using ns.gui;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +38,25 @@ namespace CaracolesCombate.Tests
             game.RunOneFrame();
             Keyboard.SetKey(key, false);
             game.RunOneFrame();
+        }
+
+        public int Focused()
+        {
+            ButtonGrid buttons = (ButtonGrid)Field(Field(game, "mainMenu"), "buttons");
+            return buttons.children.FindIndex(delegate(Widget w) { return w.focus; });
+        }
+
+        /// <summary>
+        /// From the menu, moves the focus to the button and presses Space on it; the boxes are
+        /// placed from a fixed seed.
+        /// </summary>
+        public void Start(int button)
+        {
+            BackToMenu();
+            game.rand = new Random(1);
+            while (Focused() != button)
+                Press(Keys.Down);
+            Press(Keys.Space);
         }
 
         public void BackToMenu()

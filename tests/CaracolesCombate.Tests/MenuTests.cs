@@ -1,7 +1,6 @@
 using System.IO;
 using System.Text;
 using Microsoft.Xna.Framework.Input;
-using ns.gui;
 using Xunit;
 
 namespace CaracolesCombate.Tests
@@ -17,25 +16,19 @@ namespace CaracolesCombate.Tests
             fixture.BackToMenu();
         }
 
-        int Focused()
-        {
-            ButtonGrid buttons = (ButtonGrid)GameFixture.Field(GameFixture.Field(fixture.game, "mainMenu"), "buttons");
-            return buttons.children.FindIndex(delegate(Widget w) { return w.focus; });
-        }
-
         [Fact]
         public void DownAndUpMoveTheFocusRoundTheMenu()
         {
-            int start = Focused();
+            int start = fixture.Focused();
             fixture.Press(Keys.Down);
-            Assert.Equal((start + 1) % 3, Focused());
+            Assert.Equal((start + 1) % 3, fixture.Focused());
             fixture.Press(Keys.Down);
             fixture.Press(Keys.Down);
-            Assert.Equal(start, Focused());
+            Assert.Equal(start, fixture.Focused());
             fixture.Press(Keys.Up);
-            Assert.Equal((start + 2) % 3, Focused());
+            Assert.Equal((start + 2) % 3, fixture.Focused());
             fixture.Press(Keys.Down);
-            Assert.Equal(start, Focused());
+            Assert.Equal(start, fixture.Focused());
         }
 
         [Fact]
