@@ -15,12 +15,13 @@ namespace CaracolesCombate
 
         private float time;
 
+        // Seeds each bug's Random, so bugs made within the same tick still differ.
+        private static Random seeds = new Random();
+
         public Bug(ObjectType type)
         {
             this.Initialize(type);
-            // Each bug seeds its own Random from the clock, so bugs made within the same tick get
-            // the same headings.
-            rand = new Random();
+            rand = new Random(seeds.Next());
             this.body.collideWithMe = true;
             this.body.mobile = true;
             this.body.OnGround = true;

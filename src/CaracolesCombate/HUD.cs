@@ -41,12 +41,14 @@ namespace CaracolesCombate
         }
 
         /// <summary>
-        /// The text elements are created but not added to the container.
+        /// Creates the text elements and adds them to the container, which draws them.
         /// </summary>
         public void Initialize()
         {
             scoreText = new Text("", new Vector2(100, 100));
             healthText = new Text("", new Vector2(100, 200));
+            Add(scoreText);
+            Add(healthText);
         }
     }
 }

@@ -67,12 +67,14 @@ namespace CaracolesCombate
 
                 if (child.Name == "objects")
                     foreach (XmlNode node2 in child.ChildNodes) {
-                        ParseObject(node2);
+                        if (node2.NodeType == XmlNodeType.Element)
+                            ParseObject(node2);
                     }
 
                 if (child.Name == "spawnPoints")
                     foreach (XmlNode node2 in child.ChildNodes)
-                        ParseSpawnPoint(node2);
+                        if (node2.NodeType == XmlNodeType.Element)
+                            ParseSpawnPoint(node2);
                     
             }
         }
@@ -119,8 +121,7 @@ namespace CaracolesCombate
 
         /// <summary>
         /// Builds one GameObject from an element: tag and class attributes, a position and a
-        /// rotation. Every child of "objects" is handled this way, including comments or whitespace
-        /// nodes if they are kept.
+        /// rotation. Every element under "objects" is handled this way; comments are skipped.
         /// </summary>
         private void ParseObject(XmlNode node) {
 
@@ -128,7 +129,6 @@ namespace CaracolesCombate
             GameObject obj = new GameObject();
             
 
-            // Attributes is null for non-element nodes such as comments, which would throw here.
             foreach (XmlAttribute attr in node.Attributes)
             {
                 if (attr.Name == "tag") {

@@ -79,10 +79,9 @@ namespace CaracolesCombate
                 menu.Press();
             }
 
-            // The states are read again instead of reusing those above, so a change between the
-            // two reads can be missed.
-            oldGameState = GamePad.GetState(PlayerIndex.One);
-            oldKeyState = Keyboard.GetState();
+            // The states read above are kept, so a change after them is seen on the next Update.
+            oldGameState = gameState;
+            oldKeyState = keyState;
         }
 
         public override void Draw(GameTime gameTime)

@@ -9,6 +9,15 @@ namespace Microsoft.Xna.Framework
         public Vector3 Center;
         public float Radius;
         public BoundingSphere(Vector3 center, float radius) { Center = center; Radius = radius; }
+
+        /// <summary>
+        /// The centre moved by the matrix; the radius grown by its largest axis scale.
+        /// </summary>
+        public BoundingSphere Transform(Matrix m)
+        {
+            float scale = System.Math.Max(m.Right.Length(), System.Math.Max(m.Up.Length(), m.Forward.Length()));
+            return new BoundingSphere(Vector3.Transform(Center, m), Radius * scale);
+        }
     }
 
     public struct BoundingBox

@@ -97,7 +97,8 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         /// <summary>
-        /// Four 16-bit channels per pixel, R, G, B and A, each 8-bit value times 257.
+        /// Four 16-bit channels per pixel, R, G, B and A, each 8-bit value times 257; as bytes, the
+        /// colour's own B, G, R and A.
         /// </summary>
         public void GetData<T>(T[] data) where T : struct
         {
@@ -105,6 +106,11 @@ namespace Microsoft.Xna.Framework.Graphics
             byte[] bgra = new byte[Width * Height * 4];
             System.Runtime.InteropServices.Marshal.Copy(bits.Scan0, bgra, 0, bgra.Length);
             image.UnlockBits(bits);
+            if (typeof(T) == typeof(byte))
+            {
+                Buffer.BlockCopy(bgra, 0, data, 0, bgra.Length);
+                return;
+            }
             ushort[] rgba = new ushort[bgra.Length];
             for (int i = 0; i < bgra.Length; i += 4)
             {

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace CaracolesCombate.Tests
 {
+    [Collection("Game")]
     public class GuiTests
     {
         [Fact]
@@ -32,6 +33,24 @@ namespace CaracolesCombate.Tests
             grid.Next();
             grid.Press();
             Assert.Equal(1, pressed);
+
+            grid.Next();
+            grid.children.RemoveAt(2);
+            grid.Previous();
+            Assert.True(buttons[1].focus);
+            grid.children.RemoveAt(1);
+            grid.Next();
+            Assert.True(buttons[0].focus);
+        }
+
+        [Fact]
+        public void HudShowsScoreAndHealthOnceSet()
+        {
+            HUD hud = new HUD();
+            hud.Initialize();
+            hud.Score = 5;
+            hud.Health = 80;
+            Assert.Equal(new string[] { "Score: 5", "Health: 80" }, hud.children.ConvertAll(delegate(Widget w) { return ((Text)w).text; }));
         }
     }
 }

@@ -18,9 +18,9 @@ namespace CaracolesCombate.Tests
         {
             Map map = new MapImporter().Load(Write(
                 "<map><name>prueba</name><heightfield><mapHeight>40.5</mapHeight><heightMap>hm</heightMap></heightfield>" +
-                "<objects><object tag='r1' class='roca'><position x='10.5' z='20' /><rotation>45</rotation></object>" +
+                "<objects><!-- rocas --><object tag='r1' class='roca'><position x='10.5' z='20' /><rotation>45</rotation></object>" +
                 "<object class='arbol'><position x='1' y='7' z='2' /></object></objects>" +
-                "<spawnPoints><spawnPoint><position x='3' z='4' /><time>2.5</time><type>bug</type>" +
+                "<spawnPoints><!-- bichos --><spawnPoint><position x='3' z='4' /><time>2.5</time><type>bug</type>" +
                 "<type prob='0.25'>HealthBox</type><continuousSpawn /></spawnPoint>" +
                 "<spawnPoint><position x='5' y='6' z='7' /></spawnPoint></spawnPoints></map>"));
 
@@ -46,6 +46,7 @@ namespace CaracolesCombate.Tests
             Assert.Equal(1f, spawn.entities[0].prob);
             Assert.Equal("HealthBox", spawn.entities[1].name);
             Assert.Equal(0.25f, spawn.entities[1].prob);
+            Assert.Equal(2, map.spawnPoints.Count);
             Assert.False(map.spawnPoints[1].onFloor);
             Assert.False(map.spawnPoints[1].continuousSpawn);
             Assert.Equal(6f, map.spawnPoints[1].position.Y);

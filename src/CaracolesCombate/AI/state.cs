@@ -53,8 +53,7 @@ namespace CaracolesCombate.AI
         }
 
         /// <summary>
-        /// Only the speed is set here, not the heading; the normalized distance is not used
-        /// afterwards.
+        /// Turns each moving entity about the up axis to face its target and sets its speed.
         /// </summary>
         public void Update(int ms)
         {
@@ -71,6 +70,7 @@ namespace CaracolesCombate.AI
                             es.entity.velocity = 0;
                         } else {
                             distance.Normalize();
+                            es.entity.body.orientation = Quaternion.CreateFromAxisAngle(Vector3.Up, (float)Math.Atan2(-distance.X, -distance.Z));
                             es.entity.velocity = 0.03f;
                         }
                         break;

@@ -38,12 +38,12 @@ namespace ns.Phys
             //Se le aplica la matriz
             Vector3 tPoint = Vector3.Transform(point, matrix);
 
-            //Hay que recalcular la D
-            float dist = System.Math.Abs((new Vector3(0) - tPoint).Length());
-
             //La normal solo se puede rotar
             normal = Vector3.TransformNormal(normal, matrix);
             normal.Normalize();
+
+            //Hay que recalcular la D: proyección del punto sobre la nueva normal
+            float dist = Vector3.Dot(normal, tPoint);
 
             return new Plane(normal, dist);
         }
@@ -70,7 +70,7 @@ namespace ns.Phys
         public virtual bool Collide(CollisionGeometry c)
         {
 
-            bool col = false;
+            bool col = true;
 
             //Probar si algún plano me deja a todos los vértices del otro en el mismo lado
             foreach (Plane plane in this.planes)
@@ -88,7 +88,7 @@ namespace ns.Phys
                 }
                 if (outside==true)
                 {
-                    col = true;
+                    col = false;
                     break;
                 }
             }

@@ -11,10 +11,6 @@ namespace ns.gui
         public Texture2D textureFocused;
         public Rectangle rectangle;
 
-        /// <summary>
-        /// Press raises this without a null check, so a handler must be attached before the button
-        /// is pressed.
-        /// </summary>
         public event EventHandler OnPressed;
 
         /// <summary>
@@ -35,7 +31,8 @@ namespace ns.gui
 
         public void Press()
         {
-            OnPressed(this, new EventArgs());
+            if (OnPressed != null)
+                OnPressed(this, new EventArgs());
         }
 
         /// <summary>

@@ -34,6 +34,10 @@ namespace ns.gui
             if (children.Count == 0)
                 return;
 
+            // Catches an index left beyond the end when children were removed.
+            if (this.focusedButton >= this.children.Count)
+                this.focusedButton = 0;
+
             this.children[this.focusedButton].focus = false;
             this.focusedButton++;
             this.focusedButton %= this.children.Count;
@@ -48,15 +52,15 @@ namespace ns.gui
             if (children.Count == 0)
                 return;
             
+            // Catches an index left beyond the end when children were removed.
+            if (this.focusedButton >= this.children.Count)
+                this.focusedButton = 0;
+
             this.children[this.focusedButton].focus = false;
 
             this.focusedButton--;
             if (this.focusedButton < 0)
                 this.focusedButton += this.children.Count;
-
-            // Catches an index left beyond the end when children were removed.
-            if (this.focusedButton >= this.children.Count)
-                this.focusedButton = 0;
 
             this.children[this.focusedButton].focus = true;
         }

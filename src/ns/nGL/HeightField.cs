@@ -52,13 +52,13 @@ namespace ns.nGL
                 //Comprobamos los trozos que tenemos
                 int x1 = (int)Math.Truncate(position.X);
                 // Grid bounds are rounded outwards to whole cells: position 2.5 with size 3 covers
-                // x from 2 to 6, so width is 4.
+                // x from 2 to 6, so width is 5 vertices.
                 int x2 = (int)Math.Ceiling(position.X + size.X);
                 int z1 = (int)Math.Truncate(position.Y);
                 int z2 = (int)Math.Ceiling(position.Y + size.Y);
 
-                width = x2 - x1;
-                height = z2 - z1;
+                width = x2 - x1 + 1;
+                height = z2 - z1 + 1;
 
                 // Vertices are stored column by column: the index is z + x * height.
                 points = new VertexPositionNormalTexture[width * height];
@@ -346,7 +346,7 @@ namespace ns.nGL
             float h11 = GetHeight(x + 0.5f, z + 0.5f);
 
             Vector3 V1 = new Vector3(1.0f, h10 - h00, 0.0f);
-            Vector3 V2 = new Vector3(0.0f, h11-h01, 1.0f);
+            Vector3 V2 = new Vector3(0.0f, h01-h00, 1.0f);
 
             Vector3 cross = new Vector3(0);
             // V2 x V1 makes the normal point up. It is not normalised; its length grows with the
@@ -406,9 +406,7 @@ namespace ns.nGL
                         p.bbox.Min.Y = 0;
                         p.bbox.Min.Z = i * (32);
                         p.bbox.Max.X = j * 32 + 32;
-                        // The box height is fixed at 65, the default mapHeight; a larger mapHeight
-                        // can cull patches that are still on screen.
-                        p.bbox.Max.Y = 65f;
+                        p.bbox.Max.Y = mapHeight;
                         p.bbox.Max.Z = i * 32 + 32;
 
                         for (int k = 0; k < 33; k++)
@@ -469,6 +467,10 @@ namespace ns.nGL
             SetTexture(textureLayer3, 3);
 
             alpha = Texture.Load(AlphaMapFile);
+
+            Texture2D lightMap = Texture.Load(LightMapFile);
+            heightFieldLightMap = new byte[lightMap.Width * lightMap.Height * 4];
+            lightMap.GetData<byte>(heightFieldLightMap);
 
             // Rebuild runs last because it needs size and height.
             Rebuild();

@@ -16,6 +16,7 @@ namespace ns.nGL
         public Matrix scale;
         bool basicEffect;
         string technique;
+        float ambient;
 
         public float alpha;
 
@@ -34,24 +35,23 @@ namespace ns.nGL
             Matrix transform = new Matrix();
             foreach (ModelMesh m in model.Meshes)
             {
-                // Culling tests the mesh's bounding sphere moved into world space, but the radius
-                // is not scaled, so a strongly scaled model can be culled by a sphere smaller or
-                // larger than what is drawn.
-                sphere.Center = Vector3.Transform(m.BoundingSphere.Center, transformation * state.World);
-                sphere.Radius = m.BoundingSphere.Radius;
+                // Every mesh is turned 90 degrees about X before the node transformation, the
+                // same fixed turn used in all three draw paths; change one and the shadow
+                // passes stop lining up with the lit draw.
+                transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
+                // Walks from the mesh bone up to the root, appending each parent's transform to the
+                // bone chain, so the result is bone chain, then scale and turn, then node
+                // transformation.
+                Matrix bones = Matrix.Identity;
+                for (ModelBone b=m.ParentBone; b!=null; b=b.Parent)
+                {
+                    bones = bones*b.Transform;
+                }
+                transform = bones * transform;
+                // Culling tests the mesh's bounding sphere placed, turned and scaled as it is drawn.
+                sphere = m.BoundingSphere.Transform(transform * state.World);
                 if (state.camera.Contains(sphere))
                 {
-                    // Every mesh is turned 90 degrees about X before the node transformation, the
-                    // same fixed turn used in all three draw paths; change one and the shadow
-                    // passes stop lining up with the lit draw.
-                    transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
-                    // Walks from the mesh bone up to the root, prepending each bone transform, so
-                    // the result is bone chain, then scale and turn, then node transformation.
-                    for (ModelBone b=m.ParentBone; b!=null; b=b.Parent)
-                    {
-                        transform = b.Transform*transform;
-                    }
-
                     if (!basicEffect)
                     {
                         foreach (ModelMeshPart p in m.MeshParts)
@@ -61,7 +61,7 @@ namespace ns.nGL
                             effect.Parameters["xProjection"].SetValue(state.Projection);
                             effect.Parameters["xView"].SetValue(state.View);
                             effect.Parameters["xWorld"].SetValue(transform);
-                            effect.Parameters["xAmbient"].SetValue(0.3f);
+                            effect.Parameters["xAmbient"].SetValue(ambient);
                             effect.Parameters["xAlpha"].SetValue(alpha);
                             // Light direction is fixed here and repeated in DrawShadow; both must
                             // match for lit faces and shadows to agree.
@@ -104,16 +104,16 @@ namespace ns.nGL
 
             foreach (ModelMesh m in model.Meshes)
             {
-                sphere.Center = Vector3.Transform(m.BoundingSphere.Center, transformation * state.World);
-                sphere.Radius = m.BoundingSphere.Radius;
+                transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
+                Matrix bones = Matrix.Identity;
+                for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
+                {
+                    bones = bones * b.Transform;
+                }
+                transform = bones * transform;
+                sphere = m.BoundingSphere.Transform(transform * state.World);
                 if (state.camera.Contains(sphere))
                 {
-                    transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
-                    for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
-                    {
-                        transform = b.Transform * transform;
-                    }
-                    
                     if (!basicEffect)
                     {
                         foreach (ModelMeshPart p in m.MeshParts)
@@ -165,17 +165,17 @@ namespace ns.nGL
 
             foreach (ModelMesh m in model.Meshes)
             {
-                sphere.Center = Vector3.Transform(m.BoundingSphere.Center, transformation * state.World);
-                sphere.Radius = m.BoundingSphere.Radius;
+                transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
+                Matrix bones = Matrix.Identity;
+                for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
+                {
+                    bones = bones * b.Transform;
+                }
+                transform = bones * transform;
+                sphere = m.BoundingSphere.Transform(transform * state.World);
                 if (state.camera.Contains(sphere) && frustum.Contains(sphere) != ContainmentType.Disjoint)
                 {
 
-                    transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
-                    for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
-                    {
-                        transform = b.Transform * transform;
-                    }
-                    
                     foreach (ModelMeshPart p in m.MeshParts)
                     {
                         Effect effect = p.Effect;
@@ -205,12 +205,13 @@ namespace ns.nGL
 
         /// <summary>
         /// Replaces each part's BasicEffect with a clone of the given effect, carrying over its
-        /// diffuse color and texture. Parts whose effect is not a BasicEffect fail the cast, are
+        /// diffuse color and texture; the ambient is kept for Draw. Parts whose effect is not a BasicEffect fail the cast, are
         /// logged and left as they were, yet basicEffect is already false for the whole model.
         /// </summary>
         public void SetEffect(Effect effect, float diffuse, float ambient)
         {
             basicEffect = false;
+            this.ambient = ambient;
             foreach (ModelMesh mesh in model.Meshes)
             {
                 foreach (ModelMeshPart part in mesh.MeshParts)

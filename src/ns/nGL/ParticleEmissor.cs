@@ -215,7 +215,7 @@ namespace ns.nGL
             {
                 pass.Begin();
                 state.device.VertexDeclaration = new VertexDeclaration(state.device, VertexPositionColorTexture.VertexElements);
-                state.device.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, points, 0, particle.Count * 4, index, 0, particle.Count * 2);
+                state.device.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, points, 0, i * 4, index, 0, i * 2);
                 pass.End();
             }
             effect.End();

@@ -24,8 +24,8 @@ namespace ns.nGL
 
         public override void Draw(State state)
         {
-            // No points means nothing to draw. A single point gives zero primitives.
-            if(points.Count==0)
+            // Fewer than two points make no triangle, so nothing is drawn.
+            if(points.Count<2)
             {
                 return;
             }
