@@ -76,8 +76,7 @@ namespace CaracolesCombate.Tests
 
             terrain.AddDecal(new Vector2(2.5f, 2.5f), new Vector2(3, 3), null);
             object decal = ((System.Collections.IList)GameFixture.Field(terrain, "decals"))[0];
-            Microsoft.Xna.Framework.Graphics.VertexPositionNormalTexture[] points =
-                (Microsoft.Xna.Framework.Graphics.VertexPositionNormalTexture[])GameFixture.Field(decal, "points");
+            VertexPositionNormalTexture[] points = (VertexPositionNormalTexture[])GameFixture.Field(decal, "points");
             Assert.Equal(new Vector3(6, 0, 6), points[points.Length - 1].Position);
         }
 
