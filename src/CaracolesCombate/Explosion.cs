@@ -55,9 +55,9 @@ namespace CaracolesCombate
             tag = "explosion";
         }
 
-        public override void Update(GameTime time)
+        public override void Update(GameTime gameTime)
         {
-            this.time += (float)time.ElapsedGameTime.TotalSeconds;
+            this.time += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // Emission stops after one second while live particles can finish before erase at
             // maxTime.
@@ -71,7 +71,7 @@ namespace CaracolesCombate
                 erase = true;
             }
 
-            this.particles.Update(time);
+            this.particles.Update(gameTime);
 
             // Scale grows linearly: at speed 10 the sphere is 15 units across its scale after 1.5
             // seconds.
@@ -86,7 +86,7 @@ namespace CaracolesCombate
 
             this.bola.alpha = 1.0f - alpha;
 
-            base.Update(time);
+            base.Update(gameTime);
         }
 
         public static new Entity Create(ObjectType type)

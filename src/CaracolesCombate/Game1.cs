@@ -461,7 +461,7 @@ namespace CaracolesCombate
             return entitiesFound;
         }
 
-        void CaraconOnMine(object o, Zone.OnOverArgs args)
+        void CaracolOnMine(object o, Zone.OnOverArgs args)
         {
 
         }

@@ -72,18 +72,18 @@ namespace CaracolesCombate
                 return null;
             }
             
-            Entity e1 = null;
+            Entity entity = null;
             if (assembly != null)
             {
                 // obj.type must be a full type name from the scan above. Otherwise this throws
                 // KeyNotFoundException.
-                Type type1 = assemblyTypes[obj.type];
+                Type entityClass = assemblyTypes[obj.type];
                 object[] args = new object[] { obj };
                 // The null target means a static Create is invoked.
-                e1 = (Entity)type1.InvokeMember("Create", BindingFlags.InvokeMethod, null, e1, args);
+                entity = (Entity)entityClass.InvokeMember("Create", BindingFlags.InvokeMethod, null, entity, args);
             }
 
-            return e1;
+            return entity;
         }
 
     }

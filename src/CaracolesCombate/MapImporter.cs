@@ -66,15 +66,15 @@ namespace CaracolesCombate
                     ParseHeightField(child);
 
                 if (child.Name == "objects")
-                    foreach (XmlNode node2 in child.ChildNodes) {
-                        if (node2.NodeType == XmlNodeType.Element)
-                            ParseObject(node2);
+                    foreach (XmlNode objectNode in child.ChildNodes) {
+                        if (objectNode.NodeType == XmlNodeType.Element)
+                            ParseObject(objectNode);
                     }
 
                 if (child.Name == "spawnPoints")
-                    foreach (XmlNode node2 in child.ChildNodes)
-                        if (node2.NodeType == XmlNodeType.Element)
-                            ParseSpawnPoint(node2);
+                    foreach (XmlNode spawnPointNode in child.ChildNodes)
+                        if (spawnPointNode.NodeType == XmlNodeType.Element)
+                            ParseSpawnPoint(spawnPointNode);
                     
             }
         }

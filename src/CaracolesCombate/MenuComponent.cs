@@ -13,17 +13,17 @@ namespace CaracolesCombate
     public class MenuComponent : DrawableGameComponent
     {
         public Menu menu;
-        GamePadState oldGameState;
+        GamePadState oldGamePadState;
         KeyboardState oldKeyState;
         GUI gui;
 
         public MenuComponent(Game game)
             : base(game)
         {
-            this.oldGameState = new GamePadState();
+            this.oldGamePadState = new GamePadState();
             // Seeding with the current state keeps a button held at start-up from firing on the
             // first frame.
-            this.oldGameState = GamePad.GetState(PlayerIndex.One);
+            this.oldGamePadState = GamePad.GetState(PlayerIndex.One);
             this.oldKeyState = new KeyboardState();
             this.oldKeyState = Keyboard.GetState();
             this.gui = new GUI();
@@ -47,21 +47,21 @@ namespace CaracolesCombate
         {
             base.Update(gameTime);
 
-            GamePadState gameState = GamePad.GetState(PlayerIndex.One);
+            GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
             KeyboardState keyState = new KeyboardState();
 
             keyState = Keyboard.GetState();
 
-            if (gameState.DPad.Down == ButtonState.Pressed && oldGameState.DPad.Down == ButtonState.Released)
+            if (gamePadState.DPad.Down == ButtonState.Pressed && oldGamePadState.DPad.Down == ButtonState.Released)
             {
                 // menu must be set through SetMenu before the first Update, or this throws.
                 menu.Next();
             }
-            if (gameState.DPad.Up == ButtonState.Pressed && oldGameState.DPad.Up == ButtonState.Released)
+            if (gamePadState.DPad.Up == ButtonState.Pressed && oldGamePadState.DPad.Up == ButtonState.Released)
             {
                 menu.Previous();
             }
-            if (gameState.Buttons.A == ButtonState.Pressed && oldGameState.Buttons.A == ButtonState.Released)
+            if (gamePadState.Buttons.A == ButtonState.Pressed && oldGamePadState.Buttons.A == ButtonState.Released)
             {
                 menu.Press();
             }
@@ -80,7 +80,7 @@ namespace CaracolesCombate
             }
 
             // The states read above are kept, so a change after them is seen on the next Update.
-            oldGameState = gameState;
+            oldGamePadState = gamePadState;
             oldKeyState = keyState;
         }
 
