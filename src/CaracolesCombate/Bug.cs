@@ -60,9 +60,7 @@ namespace CaracolesCombate
             // at 5 units pushes with 0.2; toAvoid is never filled here and f is not applied.
             foreach (Entity entity in toAvoid)
             {
-                Vector3 dif = new Vector3();
-
-                dif = this.body.position - entity.Position;
+                Vector3 dif = this.body.position - entity.Position;
 
                 float dist = dif.Length();
                 if (dist < 20.0f)
@@ -73,10 +71,8 @@ namespace CaracolesCombate
             }
 
             {
-                Vector3 direction = new Vector3();
-
                 // A zero speed would make Normalize give NaN and corrupt the transform.
-                direction = this.body.speed;
+                Vector3 direction = this.body.speed;
 
                 direction.Normalize();
 

@@ -53,7 +53,6 @@ namespace CaracolesCombate
         /// </summary>
         public Entity()
         {
-            up = new Vector3();
             up = Vector3.Up;            
             velocity = 0;
             acceleration = 0;

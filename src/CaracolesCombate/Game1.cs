@@ -328,8 +328,7 @@ namespace CaracolesCombate
             /// </summary>
             public static Cue Play(string name)
             {
-                Cue cue = null;
-                cue = soundbank.GetCue(name);
+                Cue cue = soundbank.GetCue(name);
                 cue.Play();
 
                 return cue;
@@ -752,10 +751,8 @@ namespace CaracolesCombate
 
                         if (direction[i] != 0.0f)
                         {
-                            Quaternion giro = new Quaternion();
-
                             // Turn rate scales with speed, so a stopped snail cannot turn.
-                            giro = Quaternion.CreateFromAxisAngle(Vector3.Up, 0.001f * direction[i] * caracol[i].body.speed.Length());
+                            Quaternion giro = Quaternion.CreateFromAxisAngle(Vector3.Up, 0.001f * direction[i] * caracol[i].body.speed.Length());
                             caracol[i].body.angularVelocity = giro;
                         }
                     }
@@ -777,7 +774,7 @@ namespace CaracolesCombate
                     {
                         if (bugsKilled < 30)
                         {
-                            int seconds = (int)(time);
+                            int seconds = (int)time;
                             timeText.text = seconds.ToString("d");
                         }
                         else
@@ -829,14 +826,11 @@ namespace CaracolesCombate
 
 
 
-                            float amount = p.speed;
-                            float v = p.angle;
-                            
                             p.SetPosition(caracol[i].Position + height * Vector3.Up);
 
                             // Launch velocity adds the snail's own velocity to the forward speed
                             // and the upward angle component.
-                            p.body.speed = amount * caracol[i].Heading + v * Vector3.Up + caracol[i].body.speed;
+                            p.body.speed = p.speed * caracol[i].Heading + p.angle * Vector3.Up + caracol[i].body.speed;
                             p.body.orientation = caracol[i].body.orientation;
                             p.body.collideWithOthers = true;
                             p.body.mobile = true;
@@ -853,8 +847,7 @@ namespace CaracolesCombate
                 if (numLocalPlayers == 2)
                     multi = 0.5f;
 
-                Vector3 lookAt = new Vector3();
-                lookAt = caracol[0].body.Heading;
+                Vector3 lookAt = caracol[0].body.Heading;
                 lookAt.Normalize();
                 // Chase camera 20 units behind the snail, 8 above the terrain, halved in split
                 // screen; the right stick shifts it sideways and up for player 0 only.
@@ -867,7 +860,6 @@ namespace CaracolesCombate
                 camera.updateMatrices();
                 if (numLocalPlayers == 2)
                 {
-                    lookAt = new Vector3();
                     lookAt = caracol[1].body.Heading;
                     lookAt.Normalize();
                     cPos = caracol[1].Position - lookAt * 20.0f * multi;
@@ -897,10 +889,9 @@ namespace CaracolesCombate
                     particleEmissor.position = caracol[0].Position;
 
 
-                    System.TimeSpan t = gameTime.TotalGameTime;
                     // Only the seconds component of total time is used, so ms wraps back to 0
                     // every minute and the emitter's circuit jumps.
-                    int ms = t.Milliseconds + 1000 * gameTime.TotalGameTime.Seconds;
+                    int ms = gameTime.TotalGameTime.Milliseconds + 1000 * gameTime.TotalGameTime.Seconds;
 
                     particleEmissor2.position.X = 256.0f + 50.0f * (float)Math.Sin(ms * 0.0003);
                     particleEmissor2.position.Z = 256.0f + 50.0f * (float)Math.Cos(ms * 0.0002);

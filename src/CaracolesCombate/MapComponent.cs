@@ -137,7 +137,7 @@ namespace CaracolesCombate {
             graphicsDeviceService_DeviceReset(null, null);
             
             Tail t = new Tail();
-            t.effect = effect.Clone(nGL.device); ;
+            t.effect = effect.Clone(nGL.device);
             t.points.Add(new Vector3(256, 10, 256));
             t.points.Add(new Vector3(256, 30, 256));
             t.points.Add(new Vector3(256, 30, 256));
@@ -174,7 +174,6 @@ namespace CaracolesCombate {
 
         void LoadResources(GraphicsDeviceManager manager) {
             for (int i = 0; i < 4; i++) {
-                nodeCaracol[i].model = new Model();
                 nodeCaracol[i].model = Game1.Instance.ContentManager.Load<Model>(@"Content\Models\snail14");
                 nodeCaracol[i].SetEffect(effect, 2.0f, 0.5f);
             }

@@ -49,14 +49,9 @@ namespace CaracolesCombate
         /// </summary>
         private void ParseMap(System.Xml.XmlNode node)
         {
-            XmlNode child;
-
             //Recorrer sus hijos
-            foreach (XmlNode n in node.ChildNodes)
+            foreach (XmlNode child in node.ChildNodes)
             {
-                child = n;
-
-
                 // Each test is a separate if rather than else-if; names are distinct so at most
                 // one branch runs.
                 if (child.Name == "name")

@@ -20,11 +20,9 @@ namespace CaracolesCombate
         public MenuComponent(Game game)
             : base(game)
         {
-            this.oldGamePadState = new GamePadState();
             // Seeding with the current state keeps a button held at start-up from firing on the
             // first frame.
             this.oldGamePadState = GamePad.GetState(PlayerIndex.One);
-            this.oldKeyState = new KeyboardState();
             this.oldKeyState = Keyboard.GetState();
             this.gui = new GUI();
         }
@@ -48,9 +46,7 @@ namespace CaracolesCombate
             base.Update(gameTime);
 
             GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
-            KeyboardState keyState = new KeyboardState();
-
-            keyState = Keyboard.GetState();
+            KeyboardState keyState = Keyboard.GetState();
 
             if (gamePadState.DPad.Down == ButtonState.Pressed && oldGamePadState.DPad.Down == ButtonState.Released)
             {

@@ -61,7 +61,6 @@ namespace CaracolesCombate.AI
             foreach (EntityState es in entities) {
                 switch (es.state.action) {
                     case Action.Move:
-                        distance = new Vector3();
                         distance = es.state.position - es.entity.Position;
                         // Within 0.1 units of the target the entity stops and falls back to None,
                         // so Move has to be set again for a new target.

@@ -18,9 +18,7 @@ namespace ns.Phys
         /// </summary>
         public static Vector3 ClosestPoint(Plane plane, Vector3 point)
         {
-            float dist;
-
-            dist = Distance(plane, point);
+            float dist = Distance(plane, point);
 
             return (point - dist * plane.Normal);
         }

@@ -98,8 +98,6 @@ namespace ns.Phys
             speed = new Vector3(0);
             force = new Vector3(0);
             mass = 1;
-            orientation = new Quaternion();
-            angularVelocity = new Quaternion();
             orientation = Quaternion.Identity;
             angularVelocity = Quaternion.Identity;
             OnGround = true;

@@ -348,7 +348,7 @@ namespace ns.nGL
             Vector3 V1 = new Vector3(1.0f, h10 - h00, 0.0f);
             Vector3 V2 = new Vector3(0.0f, h01-h00, 1.0f);
 
-            Vector3 cross = new Vector3(0);
+            Vector3 cross;
             // V2 x V1 makes the normal point up. It is not normalised; its length grows with the
             // slope.
             Vector3.Cross(ref V2, ref V1, out cross);
@@ -383,7 +383,7 @@ namespace ns.nGL
                     {
                         //Calculo de la altura
                         float height = this.height[x + z * size];
-                        Vector2 coordTexAlfa = new Vector2((float)x, (float)z);
+                        Vector2 coordTexAlfa = new Vector2(x, z);
 
                         // The normal is sampled around each vertex, so edge normals use clamped
                         // heights.
@@ -450,7 +450,7 @@ namespace ns.nGL
             {
                 // Only the first channel is used. Dividing by 65536 maps 65535 to just under
                 // mapHeight, so the top value is never reached.
-                height[i] = mapHeight * ((float)hm[i*4] / 65536.0f);
+                height[i] = mapHeight * (hm[i*4] / 65536.0f);
             }
 
             //Cargamos cada mapa

@@ -20,11 +20,8 @@ namespace ns.nGL
 
         public Light()
         {
-            position = new Vector3();
             position = Vector3.Zero;
-            direction = new Vector3();
             direction = Vector3.UnitZ;
-            up = new Vector3();
             up = Vector3.Up;
         }
 

@@ -205,8 +205,9 @@ namespace ns.nGL
 
         /// <summary>
         /// Replaces each part's BasicEffect with a clone of the given effect, carrying over its
-        /// diffuse color and texture; the ambient is kept for Draw. Parts whose effect is not a BasicEffect fail the cast, are
-        /// logged and left as they were, yet basicEffect is already false for the whole model.
+        /// diffuse color and texture; the ambient is kept for Draw. Parts whose effect is not a
+        /// BasicEffect fail the cast, are logged and left as they were, yet basicEffect is already
+        /// false for the whole model.
         /// </summary>
         public void SetEffect(Effect effect, float diffuse, float ambient)
         {
@@ -218,7 +219,7 @@ namespace ns.nGL
                 {
                     try
                     {
-                        BasicEffect oldEffect = ((BasicEffect)part.Effect);
+                        BasicEffect oldEffect = (BasicEffect)part.Effect;
                         // Each part gets its own clone so the per-part color and texture set below
                         // do not overwrite one another.
                         part.Effect = effect.Clone(nGL.device);

@@ -30,7 +30,6 @@ namespace ns.nGL
             visible = true;
             shadow = true;
             tag = "";
-            transformation = new Matrix();
             // Identity, so a new node adds no transform of its own.
             transformation = Matrix.Identity;
             boundingSphere = new BoundingSphere();

@@ -111,8 +111,7 @@ namespace ns.nGL
             state.shadowTexture = shadowMapTexture;
             state.lightViewProjection = lightViewProjection;
 
-            int shadowDebug = nGL.shadowDetail;
-            if (shadowDebug > 0)
+            if (nGL.shadowDetail > 0)
             {
                 device.SetRenderTarget(0, renderShadowTarget);
                 root.DrawShadow(state);
@@ -170,9 +169,8 @@ namespace ns.nGL
             // Texels that nothing draws into keep the cleared value of 1.0.
             device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1.0f, 0);
 
-            int shadowDebug = nGL.shadowDetail;
             // With shadowDetail at 0 the map is still cleared and resolved, but left empty.
-            if (shadowDebug > 0)
+            if (nGL.shadowDetail > 0)
                 root.DrawShadowMap(state);
             device.ResolveRenderTarget(0);
             shadowMapTexture = renderShadowMapTarget.GetTexture();

@@ -17,7 +17,7 @@ namespace ns.nGL
             Texture2D texture = null;
             try
             {
-                texture = (Texture2D)nGL.contentManager.Load<Texture2D>(name);
+                texture = nGL.contentManager.Load<Texture2D>(name);
             }
             catch (ContentLoadException e)
             {
