@@ -35,19 +35,7 @@ namespace ns.nGL
             Matrix transform = new Matrix();
             foreach (ModelMesh m in model.Meshes)
             {
-                // Every mesh is turned 90 degrees about X before the node transformation, the
-                // same fixed turn used in all three draw paths; change one and the shadow
-                // passes stop lining up with the lit draw.
-                transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
-                // Walks from the mesh bone up to the root, appending each parent's transform to the
-                // bone chain, so the result is bone chain, then scale and turn, then node
-                // transformation.
-                Matrix bones = Matrix.Identity;
-                for (ModelBone b=m.ParentBone; b!=null; b=b.Parent)
-                {
-                    bones = bones*b.Transform;
-                }
-                transform = bones * transform;
+                transform = MeshTransform(m);
                 // Culling tests the mesh's bounding sphere placed, turned and scaled as it is drawn.
                 sphere = m.BoundingSphere.Transform(transform * state.World);
                 if (state.camera.Contains(sphere))
@@ -104,13 +92,7 @@ namespace ns.nGL
 
             foreach (ModelMesh m in model.Meshes)
             {
-                transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
-                Matrix bones = Matrix.Identity;
-                for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
-                {
-                    bones = bones * b.Transform;
-                }
-                transform = bones * transform;
+                transform = MeshTransform(m);
                 sphere = m.BoundingSphere.Transform(transform * state.World);
                 if (state.camera.Contains(sphere))
                 {
@@ -165,13 +147,7 @@ namespace ns.nGL
 
             foreach (ModelMesh m in model.Meshes)
             {
-                transform = scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation;
-                Matrix bones = Matrix.Identity;
-                for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
-                {
-                    bones = bones * b.Transform;
-                }
-                transform = bones * transform;
+                transform = MeshTransform(m);
                 sphere = m.BoundingSphere.Transform(transform * state.World);
                 if (state.camera.Contains(sphere) && frustum.Contains(sphere) != ContainmentType.Disjoint)
                 {
@@ -189,6 +165,23 @@ namespace ns.nGL
             }
         }
    
+
+        /// <summary>
+        /// The transform a mesh is drawn with in all three draw paths, so the shadow passes line up
+        /// with the lit draw: the bone chain, then the scale, a fixed turn of 90 degrees about X and
+        /// the node transformation.
+        /// </summary>
+        Matrix MeshTransform(ModelMesh m)
+        {
+            // Walks from the mesh bone up to the root, appending each parent's transform to the
+            // bone chain.
+            Matrix bones = Matrix.Identity;
+            for (ModelBone b = m.ParentBone; b != null; b = b.Parent)
+            {
+                bones = bones * b.Transform;
+            }
+            return bones * (scale * Matrix.CreateRotationX(MathHelper.ToRadians(90)) * transformation);
+        }
 
         public void SetTechnique(string technique)
         {
